@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+
+namespace Sigh
+{
+	public static class IntExtensions
+	{
+		public static string ToPaddingString(this int number, int digit)
+		{
+			// A negative number's minus sign counts toward the length.
+			var array = number.ToString();
+
+			if (digit <= 0)
+			{
+				return array;
+			}
+			
+			if (array.Length - digit > 0)
+			{
+				array = array.Remove(0, 1);
+			}
+			
+			// Adds zeros on the left. For example, 7 with digit 3 gives "007".
+			while (array.Length < digit)
+			{
+				array = "0" + array;
+			}
+
+			return array;
+		}
+	}
+}
