@@ -99,6 +99,7 @@ namespace Sigh.AssetBundle
             {
                 return;
             }
+            assetBundleName = assetBundleName.ToLower();
 
             if(isHold(assetBundleName))
             {
@@ -522,9 +523,14 @@ namespace Sigh.AssetBundle
             }
         }
 
-        void _SwitchAsync(IEnumerable<string> assetBundleName, Action loadedCallback = null)
+        public static Coroutine SwitchAsync(IEnumerable<string> assetBundleName, Action loadedCallback = null)
         {
-            _instance.StartCoroutine(_SwitchAsyncCore(assetBundleName, loadedCallback));
+            return _instance._SwitchAsync(assetBundleName, loadedCallback);
+        }
+
+        Coroutine _SwitchAsync(IEnumerable<string> assetBundleName, Action loadedCallback = null)
+        {
+            return _instance.StartCoroutine(_SwitchAsyncCore(assetBundleName, loadedCallback));
         }
         IEnumerator _SwitchAsyncCore(IEnumerable<string> assetBundleName, Action LoadedCallback = null)
         {
