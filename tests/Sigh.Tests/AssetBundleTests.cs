@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Threading.Tasks;
 using Sigh.AssetBundle;
 using UnityEngine;
 using Xunit;
@@ -49,7 +48,7 @@ namespace Sigh.Tests
         }
 
         [Fact]
-        public async Task AsyncLoadsAndQueriesFinishOverFramesAndCallBack()
+        public void AsyncLoadsAndQueriesFinishOverFramesAndCallBack()
         {
             bool loaded = false, loadedDontDestroy = false;
             AssetBundleManager.LoadAsync(new[] { "A", "B" }, () => loaded = true);
@@ -71,7 +70,7 @@ namespace Sigh.Tests
             Step();
             Assert.False(query.IsCompleted);
             Step();
-            Assert.Equal("text of c", (await query).text);
+            Assert.Equal("text of c", query.GetAwaiter().GetResult().text);
         }
 
         [Fact]
