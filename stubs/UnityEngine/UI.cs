@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     {
         UnityAction _listeners;
         public void AddListener(UnityAction call) => _listeners += call;
-        public void RemoveListener(UnityAction call) => _listeners -= call;
         public void Invoke() => _listeners?.Invoke();
     }
 
@@ -20,7 +19,6 @@ namespace UnityEngine.Events
     {
         UnityAction<T0> _listeners;
         public void AddListener(UnityAction<T0> call) => _listeners += call;
-        public void RemoveListener(UnityAction<T0> call) => _listeners -= call;
         public void Invoke(T0 arg0) => _listeners?.Invoke(arg0);
     }
 }
@@ -44,7 +42,6 @@ namespace UnityEngine.UI
         readonly List<int> _indices = new List<int>();
 
         public int currentVertCount => _vertices.Count;
-        public int currentIndexCount => _indices.Count;
         public IReadOnlyList<UIVertex> vertices => _vertices;
         public IReadOnlyList<int> indices => _indices;
 
@@ -72,10 +69,7 @@ namespace UnityEngine.UI
         public Sprite sprite { get; set; }
     }
 
-    public class Text : Graphic
-    {
-        public string text { get; set; } = "";
-    }
+    public class Text : Graphic { }
 
     [RequireComponent(typeof(RectTransform))]
     public class Selectable : MonoBehaviour

@@ -66,9 +66,9 @@ namespace Sigh.UI
 					var tangentTo   = (position03 - position02).normalized;
 
 					var tangentCount = (cornerDivisionCount + 1);
-					// The formula below turns clockwise for a positive rad, which is why the angle
-					// is negated here.
-					var tangentAngle = -SighMath.SignedAngle(tangentFrom, tangentTo) * Mathf.Deg2Rad;
+					// The formula below turns clockwise for a positive rad, the same sense in which
+					// SignedAngle is positive.
+					var tangentAngle = SighMath.SignedAngle(tangentFrom, tangentTo) * Mathf.Deg2Rad;
 					// There are cornerDivisionCount+1 evenly spaced directions from tangentFrom to
 					// tangentTo. For example, 2 divisions give 0, half and the full angle.
 					var tangents = Enumerable.Range(0, tangentCount).Select(
