@@ -10,8 +10,7 @@ public class OptimisationPixelRenderingComponent : MonoBehaviour {
     private Vector3 m_CashPosition;
     /// <summary>
     /// These hold the real values from LateUpdate until OnRenderObject, so the rounding only
-    /// affects what is drawn. Position gets +0.5 before rounding, so 1.2 draws at 2, and a scale of
-    /// 0.4 draws at 0.
+    /// affects what is drawn. A position of 1.2 draws at 1, and a scale of 0.4 draws at 0.
     /// </summary>
     private Vector3 m_CashScale;
 
@@ -23,9 +22,9 @@ public class OptimisationPixelRenderingComponent : MonoBehaviour {
 
         //すべてのPositionの有効数値を四捨五入
         this.transform.localPosition = new Vector3(
-            Mathf.RoundToInt(m_CashPosition.x + 0.5f),
-            Mathf.RoundToInt(m_CashPosition.y + 0.5f),
-            Mathf.RoundToInt(m_CashPosition.z + 0.5f)
+            Mathf.RoundToInt(m_CashPosition.x),
+            Mathf.RoundToInt(m_CashPosition.y),
+            Mathf.RoundToInt(m_CashPosition.z)
         );
 
         //ローカルスケールの退避

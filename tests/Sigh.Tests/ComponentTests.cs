@@ -237,13 +237,12 @@ namespace Sigh.Tests
             var go = new GameObject("root");
             var probe = go.AddComponent<RenderProbe>();
             go.AddComponent<OptimisationPixelRenderingComponent>();
-            // Fractions above .5: they round up with or without the component's +0.5 offset.
-            go.transform.localPosition = new Vector3(1.7f, -0.2f, 3.6f);
+            go.transform.localPosition = new Vector3(1.2f, -0.2f, 3.6f);
             go.transform.localScale = new Vector3(1.4f, 2.6f, 1);
             Step();
-            Assert.Equal(new Vector3(2, 0, 4), probe.position);
+            Assert.Equal(new Vector3(1, 0, 4), probe.position);
             Assert.Equal(new Vector3(1, 3, 1), probe.scale);
-            Assert.Equal(new Vector3(1.7f, -0.2f, 3.6f), go.transform.localPosition);
+            Assert.Equal(new Vector3(1.2f, -0.2f, 3.6f), go.transform.localPosition);
             Assert.Equal(new Vector3(1.4f, 2.6f, 1), go.transform.localScale);
         }
 
