@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         /// <summary>Set by Host.Step for each frame.</summary>
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
     }
 
@@ -63,20 +62,14 @@ namespace UnityEngine
 
     public sealed class ExecuteInEditMode : Attribute { }
 
+    /// <summary>No pixels: a blank placeholder that sprites are cut from.</summary>
     public class Texture2D : Object
     {
-        public int width { get; }
-        public int height { get; }
-
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public float pixelsPerUnit { get; private set; }
-
         /// <summary>In world units: the rect's size over the pixels per unit, centred from the normalized pivot.</summary>
         public Bounds bounds { get; private set; }
 
@@ -84,7 +77,7 @@ namespace UnityEngine
         {
             var size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0);
             var center = new Vector3((0.5f - pivot.x) * size.x, (0.5f - pivot.y) * size.y, 0);
-            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, bounds = new Bounds(center, size) };
+            return new Sprite { bounds = new Bounds(center, size) };
         }
     }
 

@@ -71,7 +71,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public GameObject gameObject => this;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -132,7 +131,6 @@ namespace UnityEngine
         public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
     }
 
