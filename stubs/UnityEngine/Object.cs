@@ -40,14 +40,9 @@ namespace UnityEngine
         /// <summary>No scene is ever unloaded in the stand-in, so every object already outlives loads.</summary>
         public static void DontDestroyOnLoad(Object target) { }
 
-        /// <summary>Clones a GameObject (or a component's GameObject) under parent, keeping local values.</summary>
+        /// <summary>Clones a GameObject under parent, keeping its local values.</summary>
         public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            if (original is GameObject go) return Host.Clone(go, parent) as T;
-            var component = original as Component;
-            var clone = Host.Clone(component.gameObject, parent);
-            return clone._components[component.gameObject._components.IndexOf(component)] as T;
-        }
+            => Host.Clone(original as GameObject, parent) as T;
     }
 
     public sealed class GameObject : Object
@@ -291,15 +286,13 @@ namespace UnityEngine
         internal int _frame;
         internal bool _done;
 
-        /// <summary>Runs the routine up to its next yield unless what it waits for is still pending.</summary>
+        /// <summary>Runs the routine up to its next yield (null, or a WaitWhile once it lets go).</summary>
         internal void Advance()
         {
             _frame = Time.frameCount;
             if (_waiting is CustomYieldInstruction instruction && instruction.keepWaiting) return;
-            if (_waiting is Coroutine inner && !inner._done) return;
-            if (_waiting is AsyncOperation operation && !operation.isDone) return;
             if (!_routine.MoveNext()) { _done = true; return; }
-            _waiting = _routine.Current is IEnumerator nested ? _owner.StartCoroutine(nested) : _routine.Current;
+            _waiting = _routine.Current;
         }
     }
 
