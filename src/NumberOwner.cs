@@ -136,7 +136,7 @@ public class NumberOwner : MonoBehaviour
         {
             m_NumberObjectList[i].gameobject.transform.localPosition =
                 new Vector2(firstX + elementX, 0f);
-            elementX += m_NumberObjectList[i].spriteRenderer.bounds.size.x + m_Margin;
+            elementX += m_NumberObjectList[i].spriteRenderer.sprite.bounds.size.x + m_Margin;
         }
         //変わった文字の分だけ関数呼ぶ
         string strLastNum = m_LastNumber.ToString();

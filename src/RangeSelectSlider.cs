@@ -75,22 +75,6 @@ public class RangeSelectSlider : MonoBehaviour {
         _toSlider.NullError();
         _toKnob.NullError();
 
-        // initialize
-        _fromSlider.minValue  = _sliderRange.min;
-        _fromSlider.maxValue  = _sliderRange.max;
-
-        _toSlider.minValue    = _sliderRange.min;
-        _toSlider.maxValue    = _sliderRange.max;
-
-        if(_fromSlider.value < _toSlider.value){
-            _minKnob = _fromSlider;
-            _maxKnob = _toSlider;
-        }else{
-            _minKnob = _toSlider;
-            _maxKnob = _fromSlider;
-        
-        }
-        
         // Canvasを探す
         Transform temporaryParentTransform = transform.parent;
 
@@ -106,6 +90,22 @@ public class RangeSelectSlider : MonoBehaviour {
         }
         
         _canvas.NullError("[RangeSelectSlider] belong canvas is not found");
+        
+        // initialize
+        _fromSlider.minValue  = _sliderRange.min;
+        _fromSlider.maxValue  = _sliderRange.max;
+
+        _toSlider.minValue    = _sliderRange.min;
+        _toSlider.maxValue    = _sliderRange.max;
+
+        if(_fromSlider.value < _toSlider.value){
+            _minKnob = _fromSlider;
+            _maxKnob = _toSlider;
+        }else{
+            _minKnob = _toSlider;
+            _maxKnob = _fromSlider;
+        
+        }
         
         _rangeBarTransform.NullError();
         

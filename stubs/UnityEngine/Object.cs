@@ -286,11 +286,12 @@ namespace UnityEngine
         internal int _frame;
         internal bool _done;
 
-        /// <summary>Runs the routine up to its next yield (null, or a WaitWhile once it lets go).</summary>
+        /// <summary>Runs the routine up to its next yield (null, a WaitWhile once it lets go, or a Coroutine once it has ended).</summary>
         internal void Advance()
         {
             _frame = Time.frameCount;
             if (_waiting is CustomYieldInstruction instruction && instruction.keepWaiting) return;
+            if (_waiting is Coroutine inner && !inner._done) return;
             if (!_routine.MoveNext()) { _done = true; return; }
             _waiting = _routine.Current;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -13,6 +14,7 @@ namespace Sigh.Tests
     {
         readonly string _root = Path.Combine(Path.GetTempPath(), "sigh-bundles-" + Guid.NewGuid().ToString("N"));
         readonly string _streamingAssetsPath = Application.streamingAssetsPath;
+        readonly AssetBundleManager _manager;
 
         public AssetBundleTests()
         {
@@ -23,7 +25,7 @@ namespace Sigh.Tests
                     writer.Write("text of " + name);
             File.WriteAllText(Path.Combine(folder, "broken"), "not a bundle");
             Application.streamingAssetsPath = _root;
-            new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
+            _manager = new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
         }
 
         void IDisposable.Dispose()
@@ -95,6 +97,15 @@ namespace Sigh.Tests
             Step();
             Assert.True(switched);
             Assert.Equal(new[] { "b", "ui" }, Held());
+
+            // A game's coroutine that yields the switch resumes once both bundles are in.
+            string[] heldOnResume = null;
+            IEnumerator Game() { yield return AssetBundleManager.SwitchAsync(new[] { "A", "C" }); heldOnResume = Held(); }
+            _manager.StartCoroutine(Game());
+            Step();
+            Assert.Null(heldOnResume);
+            Step();
+            Assert.Equal(new[] { "a", "c", "ui" }, heldOnResume);
 
             AssetBundleManager.UnloadAll();
             Assert.Equal(new[] { "ui" }, Held());

@@ -201,10 +201,11 @@ namespace Sigh.Tests
             // Digit 1 is 4 wide, the others 10 (pixels per unit 1).
             var sprites = Enumerable.Range(0, 10).Select(d => MakeSprite(d == 1 ? 4 : 10)).ToList();
             var align = typeof(NumberOwner).GetNestedType("AlignmentMode", BindingFlags.NonPublic);
-            // 105 is 4 + 10 + 10 wide plus two margins of 3: 30.
+            // 105 is 4 + 10 + 10 wide plus two margins of 3: 30, in local units whatever the owner's scale.
             foreach (var (mode, firstX) in new[] { ("Left", 0f), ("Center", -15f), ("Right", -30f) })
             {
                 var owner = Spawn<NumberOwner>(("m_NumberSprite", sprites), ("m_AlignmentMode", Enum.Parse(align, mode)));
+                owner.transform.localScale = new Vector3(2, 2, 1);
                 Step();
                 Assert.Same(sprites[0], owner.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite);
                 owner.Number = 105;

@@ -96,6 +96,20 @@ namespace Sigh.Tests
             Assert.False(from.enabled || to.enabled);
             Assert.Equal(0.3f, from.image.color.a);
             Assert.Equal(0.3f, bar.color.a);
+
+            // Sliders still 0..1 are clamped into 2..10 by Start, their events wired as in the Inspector.
+            Slider low = NewSlider(0), high = NewSlider(1);
+            low.maxValue = high.maxValue = 1;
+            var clamped = Spawn<RangeSelectSlider>(("_sliderRange", new MinMaxInt(2, 10)),
+                ("_fromSlider", low), ("_fromKnob", NewRect(0, 0)), ("_toSlider", high), ("_toKnob", NewRect(0, 0)),
+                ("_rangeBarTransform", NewRect(0, 0)));
+            clamped.transform.SetParent(canvas.transform);
+            low.onValueChanged.AddListener(_ => clamped.OnSliderValueChange());
+            high.onValueChanged.AddListener(_ => clamped.OnSliderValueChange());
+            Step();
+            Assert.Equal((2f, 10f), (high.minValue, high.maxValue));
+            clamped.sliderValue.max = 6;
+            Assert.Equal((2f, 6f), (high.value, low.value));
         }
 
         [Fact]
@@ -147,6 +161,12 @@ namespace Sigh.Tests
             boxes.Select(b => b.gameObject).Align(2, Vector2.zero, new Vector2(0.5f, 0), new Vector2(10, 20), new Vector2(0.5f, 0));
             Assert.Equal(new[] { new Vector2(-35, -25), new Vector2(55, -15), new Vector2(0, -95) }, boxes.Select(b => b.anchoredPosition));
             Assert.Equal(new Vector2(-50, 25), boxes[0].ToLeftUp());
+            // Each row is as high as its own highest box.
+            var rows = new[] { Box(100, 50), Box(60, 30), Box(80, 20), Box(40, 20), Box(100, 20) };
+            Assert.Equal(-120, rows.AlignedPositions(2, Vector2.zero, Vector2.zero, new Vector2(10, 20), Vector2.zero)[4].y);
+            // The block (170 x 120) centred on (200, 100), the 30-high box centred in its 50-high row.
+            Assert.Equal(new[] { new Vector2(165, 135), new Vector2(255, 135), new Vector2(165, 65) },
+                boxes.AlignedPositions(2, new Vector2(200, 100), new Vector2(0.5f, 0.5f), new Vector2(10, 20), new Vector2(0, 0.5f)));
             Assert.Equal(new Vector2(-1, -2), new Vector2(1, 2).InverseX().InverseY());
 
             // One object without a RectTransform: nothing moves.

@@ -291,6 +291,10 @@ namespace Sigh.Tests
         {
             var reference = new AssetBundleReference("ui/icons/sword");
             Assert.Equal(("ui", "icons/sword"), (reference.path, reference.assetName));
+            // Names with regex characters, as a copied asset's "Name (1)".
+            reference = new AssetBundleReference("fx/spark (1)");
+            Assert.Equal(("fx", "spark (1)"), (reference.path, reference.assetName));
+            Assert.Equal("items", new AssetBundleReference("items/potion+ether").path);
         }
     }
 }

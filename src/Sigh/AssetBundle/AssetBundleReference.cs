@@ -23,7 +23,7 @@ namespace Sigh.AssetBundle
             // path. For example, "ui/icons/sword" gives the path "ui" and the asset name
             // "icons/sword".
             _assetName = Regex.Match(reference, "/.*$").Value.Substring(1); // 最初の / より後ろを取得
-            _path = Regex.Replace(reference, "/" + _assetName, "");//最初の / + アセット名 を置換でパスに
+            _path = Regex.Replace(reference, "/" + Regex.Escape(_assetName), "");//最初の / + アセット名 を置換でパスに
         }        
     }
 }

@@ -255,6 +255,7 @@ namespace Sigh.UI
 
 							alignedLineSizeList.Add(lineSize);
 							lineSize = Vector2.zero;
+							finalSizeY = 0f;
 
 							alignedTransformList.Add(lineTransformList);
 							lineTransformList = new List<RectTransform>();
@@ -268,9 +269,10 @@ namespace Sigh.UI
 				}
 			}
 			#endregion
-			// anchor picks which point of the whole block sits at position. With totalSize
-			// (320,220) and anchor (0.5,0.5), the offset is (160,110).
-			var leftTop = position - Vector2.Scale(totalSize, anchor);
+			// anchor picks which point of the whole block sits at position. The block grows
+			// toward negative y, so with totalSize (320,220) and anchor (0.5,0.5) the left top is
+			// position + (-160,110).
+			var leftTop = position - Vector2.Scale(totalSize, anchor).InverseY();
 
 			#region 최종 위치 출력
 			var posX = 0f;
@@ -295,7 +297,8 @@ namespace Sigh.UI
 					var sizeDelta = transform.sizeDelta;
 
 					float sizeY = 0f;
-					// alignAnchor.y places an element within its row's height in the same way.
+					// alignAnchor.y places an element within its row's height in the same way,
+					// measured down from the row's top.
 					sizeY = (lineSize.y - sizeDelta.y) * alignAnchor.y;
 
 					// The pivot y is flipped so the offset is measured from the element's top
@@ -305,7 +308,7 @@ namespace Sigh.UI
 						1 - transform.pivot.y);
 
 					var elementPosition = leftTop + Vector2.Scale(sizeDelta, pivot).InverseY()
-						+ new Vector2(posX + totalSizeX, posY + sizeY);
+						+ new Vector2(posX + totalSizeX, posY - sizeY);
 
 					alignedPosition.Add(elementPosition);
 
