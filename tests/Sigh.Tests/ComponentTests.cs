@@ -23,8 +23,6 @@ namespace Sigh.Tests
 
         static Sprite MakeSprite(int width) => Sprite.Create(new Texture2D(width, 8), new Rect(0, 0, width, 8), new Vector2(0.5f, 0.5f), 1);
 
-        static void Near(Vector3 expected, Vector3 actual) => Assert.True(expected == actual, expected + " != " + actual);
-
         [Fact]
         public void LookupFindsSearchesAndAttaches()
         {

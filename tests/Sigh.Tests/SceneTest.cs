@@ -30,6 +30,9 @@ namespace Sigh.Tests
 
         protected IEnumerable<string> Logged(LogType type) => logs.Where(l => l.type == type).Select(l => l.text);
 
+        /// <summary>Equal within the engine's vector tolerance; a Vector2 compares with z 0.</summary>
+        protected static void Near(Vector3 expected, Vector3 actual) => Assert.True(expected == actual, expected + " != " + actual);
+
         protected static void Step(int frames = 1, float deltaTime = 1 / 60f)
         {
             for (int i = 0; i < frames; i++) Host.Step(deltaTime);

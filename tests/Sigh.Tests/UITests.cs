@@ -11,8 +11,6 @@ namespace Sigh.Tests
     {
         static Sprite NewSprite() => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
-        static void Near(Vector2 expected, Vector2 actual) => Assert.True(expected == actual, expected + " != " + actual);
-
         static Slider NewSlider(float value)
         {
             var slider = new GameObject("slider").AddComponent<Slider>();

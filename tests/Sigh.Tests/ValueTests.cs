@@ -12,8 +12,6 @@ namespace Sigh.Tests
     {
         enum Weapon { Sword, Bow, Staff }
 
-        static void Near(Vector2 expected, Vector2 actual) => Assert.True(expected == actual, $"{expected} != {actual}");
-
         [Fact]
         public void BlurredValuesStayWithinTheirBlur()
         {
