@@ -104,41 +104,40 @@ namespace UniRx.Async
         }
     }
 
-    /// <summary>Lets async methods return UniTask; the method resumes wherever what it awaits completes.</summary>
+    /// <summary>Lets async methods return UniTask: the UniTask&lt;bool&gt; builder with no result to give.</summary>
     public struct AsyncUniTaskMethodBuilder
     {
-        Promise<bool> _promise;
+        AsyncUniTaskMethodBuilder<bool> _builder;
 
         public static AsyncUniTaskMethodBuilder Create() => default;
-        public UniTask Task => new UniTask(_promise ??= new Promise<bool>());
+        public UniTask Task => new UniTask(_builder.promise);
         public void Start<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine => stateMachine.MoveNext();
         public void SetStateMachine(IAsyncStateMachine stateMachine) { }
-        public void SetResult() => (_promise ??= new Promise<bool>()).SetResult(true);
-        public void SetException(Exception exception) => (_promise ??= new Promise<bool>()).SetException(exception);
+        public void SetResult() => _builder.SetResult(true);
+        public void SetException(Exception exception) => _builder.SetException(exception);
 
         public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine
-        {
-            _promise ??= new Promise<bool>();
-            IAsyncStateMachine boxed = stateMachine;
-            awaiter.OnCompleted(boxed.MoveNext);
-        }
+            => _builder.AwaitOnCompleted(ref awaiter, ref stateMachine);
 
         public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine
-            => AwaitOnCompleted(ref awaiter, ref stateMachine);
+            => _builder.AwaitOnCompleted(ref awaiter, ref stateMachine);
     }
 
+    /// <summary>Lets async methods return UniTask&lt;T&gt;; the method resumes wherever what it awaits completes.</summary>
     public struct AsyncUniTaskMethodBuilder<T>
     {
         Promise<T> _promise;
 
+        internal Promise<T> promise => _promise ??= new Promise<T>();
+
         public static AsyncUniTaskMethodBuilder<T> Create() => default;
-        public UniTask<T> Task => new UniTask<T>(_promise ??= new Promise<T>());
+        public UniTask<T> Task => new UniTask<T>(promise);
         public void Start<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine => stateMachine.MoveNext();
         public void SetStateMachine(IAsyncStateMachine stateMachine) { }
-        public void SetResult(T result) => (_promise ??= new Promise<T>()).SetResult(result);
-        public void SetException(Exception exception) => (_promise ??= new Promise<T>()).SetException(exception);
+        public void SetResult(T result) => promise.SetResult(result);
+        public void SetException(Exception exception) => promise.SetException(exception);
 
         public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine
