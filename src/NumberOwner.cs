@@ -82,7 +82,8 @@ public class NumberOwner : MonoBehaviour
     private void RePlaceNumber()
     {
         //初め
-        string strNumber = m_Number.ToString();
+        // There is no sprite for a minus sign, so a negative number shows its digits only.
+        string strNumber = m_Number.ToString().TrimStart('-');
         List<int> numList = NumSplit(strNumber);
         //おしり
         int digit = strNumber.Length;
@@ -139,7 +140,7 @@ public class NumberOwner : MonoBehaviour
             elementX += m_NumberObjectList[i].spriteRenderer.sprite.bounds.size.x + m_Margin;
         }
         //変わった文字の分だけ関数呼ぶ
-        string strLastNum = m_LastNumber.ToString();
+        string strLastNum = m_LastNumber.ToString().TrimStart('-');
         List<int> lastList = NumSplit(strLastNum);
         // Digits are matched from the right, ones with ones, over the shorter length only. Going
         // from 99 to 100, the last two objects get OnChangeNumber but the new leading 1 does not.
@@ -158,7 +159,9 @@ public class NumberOwner : MonoBehaviour
         //たすしょり
         for (int i = _amount; 0 < i; i--)
         {
-            NumberObject numObj = new NumberObject(Instantiate(new GameObject(), transform));
+            GameObject template = new GameObject();
+            NumberObject numObj = new NumberObject(Instantiate(template, transform));
+            Destroy(template);
             numObj.spriteRenderer.sortingLayerName = m_SortingLayerName;
             m_NumberObjectList.Add(numObj);
             

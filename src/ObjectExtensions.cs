@@ -7,12 +7,12 @@ using UnityEngine;
 public static class ObjectExtensions
 {
     /// <summary>
-    /// Returns true and logs when specimen is null. The parameter is object, so this is a plain
-    /// reference check.
+    /// Returns true and logs when specimen is null. A Unity object also counts as null when it is
+    /// destroyed or unassigned, as its own == says.
     /// </summary>
     public static bool NullError(this object specimen, string msg = null) {
         
-        if (specimen != null) return false;
+        if (specimen is Object unityObject ? unityObject != null : specimen != null) return false;
         
         if (string.IsNullOrEmpty(msg))
             Debug.LogError("<"+ specimen +">がnullです");

@@ -38,8 +38,6 @@ namespace Sigh
                 }
 
                 Cell targetCell = _headCell;
-                // On an empty list or one past the end, the walk can end on a null cell, which
-                // then throws NullReferenceException instead of IndexOutOfRangeException.
                 for (int i = 0; i < index; i++)
                 {
                     //次のセルがなければ失敗
@@ -48,6 +46,12 @@ namespace Sigh
                         throw new System.IndexOutOfRangeException($"[ElementDisposableList[{index}]] index was out of range");
                     }
                     targetCell = targetCell.next;
+                }
+
+                // On an empty list or one past the end, the walk ends on a null cell.
+                if (targetCell == null)
+                {
+                    throw new System.IndexOutOfRangeException($"[ElementDisposableList[{index}]] index was out of range");
                 }
 
                 return targetCell.element;
@@ -68,6 +72,11 @@ namespace Sigh
                         throw new System.IndexOutOfRangeException($"[ElementDisposableList[{index}]] index  was out of range");
                     }
                     targetCell = targetCell.next;
+                }
+
+                if (targetCell == null)
+                {
+                    throw new System.IndexOutOfRangeException($"[ElementDisposableList[{index}]] index  was out of range");
                 }
 
                 targetCell.element = value;
@@ -119,7 +128,7 @@ namespace Sigh
                 }
 
                 //次のcellのelementが一致すれば終了
-                if (targetCell.element.Equals(element))
+                if (EqualityComparer<_T>.Default.Equals(targetCell.element, element))
                 {
                     break;
                 }
@@ -286,8 +295,8 @@ namespace Sigh
                     return -1;
                 }
 
-                // Returns the first match; a null stored element throws.
-                if (targetCell.element.Equals(element))
+                // Returns the first match.
+                if (EqualityComparer<_T>.Default.Equals(targetCell.element, element))
                 {
                     break;
                 }
@@ -311,7 +320,7 @@ namespace Sigh
                 }
 
                 //次のcellのelementが一致すれば終了
-                if (targetCell.element.Equals(element))
+                if (EqualityComparer<_T>.Default.Equals(targetCell.element, element))
                 {
                     break;
                 }
@@ -477,6 +486,7 @@ namespace Sigh
         {
             ElementDisposableList<_T> _ownerList; //親リスト
             Cell _currentCell;
+            bool _isEnded;
 
             object IEnumerator.Current => _currentCell.element;
 
@@ -492,19 +502,22 @@ namespace Sigh
             //-- Methods -----------------------------------
             public bool MoveNext()
             {
+                if (_isEnded) return false;
+
                 //CurrentCellがなかったら、先頭Cellから始める
                 if (_currentCell == null) _currentCell = _ownerList._headCell;
                 else _currentCell = _currentCell.next; //次のCellを受け取る
 
                 //次のCellがなければ終わり
-                if (_currentCell == null) return false;
+                _isEnded = _currentCell == null;
+                if (_isEnded) return false;
 
                 //次へ
                 return true;
             }
 
             //最初から数え直し
-            public void Reset() { _currentCell = null; }
+            public void Reset() { _currentCell = null; _isEnded = false; }
 
             //メモリ解放の時呼ばれる
             public void Dispose() { this.Reset(); }

@@ -43,7 +43,7 @@ namespace Sigh
 			
 			for (var i = 0; i < temp.Count; i++)
 			{
-				var randomIndex = UnityEngine.Random.Range(0, temp.Count);
+				var randomIndex = UnityEngine.Random.Range(i, temp.Count);
 				var tempValue = temp[i];
 				temp[i] = temp[randomIndex];
 				temp[randomIndex] = tempValue;

@@ -16,7 +16,7 @@ namespace Sigh
 			
 			if (array.Length - digit > 0)
 			{
-				array = array.Remove(0, 1);
+				array = array.Remove(0, array.Length - digit);
 			}
 			
 			// Adds zeros on the left. For example, 7 with digit 3 gives "007".

@@ -14,7 +14,8 @@ namespace Sigh
 			var previousString = current;
 			current = current.Replace(oldValue, newValue);
 			
-			while (previousString != current)
+			// A new value that holds the old one would match again on every pass, so it is replaced once.
+			while (previousString != current && !newValue.Contains(oldValue))
 			{
 				previousString = current;
 				current = current.Replace(oldValue, newValue);

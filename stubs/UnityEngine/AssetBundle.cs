@@ -120,6 +120,8 @@ namespace UnityEngine
 
         public AssetBundleRequest LoadAssetAsync(string name) => new AssetBundleRequest(() => LoadAsset(name));
 
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => new AssetBundleRequest(() => LoadAsset<T>(name));
+
         /// <summary>After unloading, the bundle counts as destroyed.</summary>
         public void Unload(bool unloadAllLoadedObjects)
         {

@@ -53,13 +53,23 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : MonoBehaviour
     {
-        public virtual Color color { get; set; } = Color.white;
+        Color _color = Color.white;
+        bool _verticesDirty = true;
+
+        public virtual Color color { get => _color; set { _color = value; SetVerticesDirty(); } }
         public RectTransform rectTransform => (RectTransform)transform;
 
-        /// <summary>The mesh the last render step built.</summary>
+        /// <summary>The mesh built by the last render step that found the vertices dirty.</summary>
         public VertexHelper mesh { get; } = new VertexHelper();
 
-        internal void Rebuild() => OnPopulateMesh(mesh);
+        public void SetVerticesDirty() => _verticesDirty = true;
+
+        internal void Rebuild()
+        {
+            if (!_verticesDirty) return;
+            _verticesDirty = false;
+            OnPopulateMesh(mesh);
+        }
 
         protected virtual void OnPopulateMesh(VertexHelper vh) => vh.Clear();
     }

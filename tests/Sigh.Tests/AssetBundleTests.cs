@@ -73,6 +73,11 @@ namespace Sigh.Tests
             Assert.False(query.IsCompleted);
             Step();
             Assert.Equal("text of c", query.GetAwaiter().GetResult().text);
+
+            // A type the asset is not gives null, as QueryAsset does.
+            var typed = AssetBundleManager.QueryAssetAsync<Sprite>("a", "a.txt");
+            Step(2);
+            Assert.Null(typed.GetAwaiter().GetResult());
         }
 
         [Fact]
@@ -127,6 +132,14 @@ namespace Sigh.Tests
             Assert.Equal(2, Logged(LogType.Error).Count());
             Assert.False(AssetBundleManager.isHold("missing") || AssetBundleManager.isHold("broken"));
             Assert.Empty(Held());
+
+            // A file that cannot be read while another program holds it is no longer loading.
+            using (File.Open(AssetBundleManager.NameToAssetBandlePath("a"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                AssetBundleManager.LoadAsync("A");
+            Assert.False(AssetBundleManager.isLoading("a"));
+            AssetBundleManager.LoadAsync("A");
+            Step();
+            Assert.Equal(new[] { "a" }, Held());
         }
     }
 }

@@ -218,6 +218,9 @@ namespace Sigh.Tests
                 owner.Number = 7;
                 Assert.Equal(new[] { 1, 0 }, changed);
                 Assert.Equal(new[] { sprites[7], null, null }, digits.Select(d => d.GetComponent<SpriteRenderer>().sprite));
+                // Below zero the digits are shown without a sign.
+                owner.AddNumber(-112);
+                Assert.Equal(new[] { sprites[1], sprites[0], sprites[5] }, digits.Select(d => d.GetComponent<SpriteRenderer>().sprite));
             }
         }
 

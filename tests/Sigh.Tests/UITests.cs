@@ -134,6 +134,9 @@ namespace Sigh.Tests
             Near(v[13], v[10]);
             Near(v[12], v[11]);
             Assert.Equal(0, dot.mesh.currentVertCount);
+            dot.AddNodePosition(new Vector2(3, 1));
+            Step();
+            Assert.Equal(4, dot.mesh.currentVertCount);
         }
 
         [Fact]

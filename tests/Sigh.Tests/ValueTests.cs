@@ -127,6 +127,10 @@ namespace Sigh.Tests
             list.ForEach(visited.Add);
             Assert.Equal(new[] { "X", "y", "z", "v" }, visited);
             Assert.Equal(visited, list.ToList());
+            // Searches step past a null element.
+            list.Insert(0, null);
+            Assert.Equal((2, 0), (list.IndexOf("y"), list.IndexOf(null)));
+            Assert.True(list.Contains("v") && list.Remove(null));
             Assert.Equal("", new ElementDisposableList<int>().ToString());
         }
 
@@ -137,7 +141,7 @@ namespace Sigh.Tests
             var first = list.Add("a");
             list.Add("a");
             Assert.Throws<IndexOutOfRangeException>(() => list[-1]);
-            Assert.ThrowsAny<Exception>(() => list[list.Count]);
+            Assert.Throws<IndexOutOfRangeException>(() => list[list.Count]);
             Assert.Throws<IndexOutOfRangeException>(() => list[list.Count + 1] = "q");
             Assert.Throws<IndexOutOfRangeException>(() => list.RemoveAt(list.Count));
             Assert.Throws<IndexOutOfRangeException>(() => list.Insert(list.Count + 1, "q"));
@@ -180,6 +184,8 @@ namespace Sigh.Tests
             Assert.Equal(("007", "042", "123"), (7.ToPaddingString(3), 42.ToPaddingString(3), 123.ToPaddingString(0)));
             Assert.Equal("012345678901", 12345678901L.ToPaddingString(12));
             Assert.Equal("5", 5L.ToPaddingString(0));
+            // Too long a number keeps its last digits.
+            Assert.Equal(("345", "345"), (12345.ToPaddingString(3), 12345L.ToPaddingString(3)));
         }
 
         [Fact]
@@ -253,6 +259,7 @@ namespace Sigh.Tests
         {
             Assert.Equal("b", "aaab".ReplaceAll("ab", "b"));
             Assert.Equal("xyz", "xyz".ReplaceAll("q", ""));
+            Assert.Equal("abb", "ab".ReplaceAll("b", "bb"));
         }
 
         [Fact]

@@ -47,7 +47,7 @@ namespace Sigh.Animation
 
         public float value
         {
-            set => _rpValue.Value = value;
+            set { _animator.SetFloat(_patameter.name, value); _rpValue.Value = value; }
             // Reads from the Animator rather than from the property. Changes made to the Animator
             // directly show up here but raise no notification.
             get => _animator.GetFloat(_patameter.name);
@@ -68,8 +68,8 @@ namespace Sigh.Animation
 
         public FloatAnimationParameter(Animator setAnimator, AnimatorControllerParameter setPatameter) : base(setAnimator,setPatameter)
         {
-            // Seeded from the Animator, so assigning the current value again neither writes nor
-            // notifies.
+            // Seeded from the Animator, so assigning the current value again writes it but does
+            // not notify.
             _rpValue = new ReactiveProperty<float>(_animator.GetFloat(_patameter.name));
             // The subscription runs at once with the seed value, so construction writes that value
             // back to the Animator.
@@ -81,7 +81,7 @@ namespace Sigh.Animation
         ReactiveProperty<int> _rpValue {get;}
         public int value
         {
-            set => _rpValue.Value = value;
+            set { _animator.SetInteger(_patameter.name, value); _rpValue.Value = value; }
             get => _animator.GetInteger(_patameter.name);
         }
         public IObservable<int> onValueChangeObservable => _rpValue;
@@ -108,7 +108,7 @@ namespace Sigh.Animation
         ReactiveProperty<bool> _rpValue {get;}
         public bool value
         {
-            set => _rpValue.Value = value;
+            set { _animator.SetBool(_patameter.name, value); _rpValue.Value = value; }
             get => _animator.GetBool(_patameter.name);
         }
         public IObservable<bool> onValueChangeObservable => _rpValue;

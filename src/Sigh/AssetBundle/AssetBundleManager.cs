@@ -326,6 +326,7 @@ namespace Sigh.AssetBundle
                 {
                     //有効なアセットバンドルでないときに例外が投げられる
                     Debug.LogWarning(e.Message);
+                    _loadingAssetBundleMap.Remove(loadName);
                     continue;
                 }
 
@@ -422,7 +423,7 @@ namespace Sigh.AssetBundle
             if (assetBundle.Contains(assetName))
             {
                 Debug.Log($"QueriedAsset<{bundleName}/{assetName}>");
-                return (T)await assetBundle.LoadAssetAsync(assetName);
+                return (T)await assetBundle.LoadAssetAsync<T>(assetName);
             }
 
             string containAssets = string.Empty;
@@ -443,13 +444,13 @@ namespace Sigh.AssetBundle
                 return;
             }
 
-            if(!_instance._assetBundleMap.ContainsKey(assetBundleName))
+            if(!isExists(assetBundleName))
             {
                 Debug.LogError($"読み込み済みアセットバンドルに{(assetBundleName)}は存在しません");
                 return;
             }
             
-            var assetBundle = _instance._assetBundleMap[assetBundleName];
+            var assetBundle = cashingAssetBundleDictionaly[assetBundleName];
             if (assetBundle != null)  
             {
                 if (assetBundle.GetAllAssetNames().Length == 0)

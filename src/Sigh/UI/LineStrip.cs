@@ -20,11 +20,13 @@ namespace Sigh.UI
 		public void AddNodePosition(Vector2 position)
 		{
 			_nodePositionList.Add(position);
+			SetVerticesDirty();
 		}
 		
 		public void AddNodePositions(List<Vector2> positions)
 		{
 			_nodePositionList.AddRange(positions);
+			SetVerticesDirty();
 		}
 		
 		protected override void OnPopulateMesh(VertexHelper vh)
