@@ -28,9 +28,9 @@ public class BlurFloat {
     public float GetValue() {
 
         //ブレの割合
-        float rotateDefault = UnityEngine.Random.Range(-_blur, _blur);
+        float blurRate = UnityEngine.Random.Range(-_blur, _blur);
 
         //ブレた値を求める
-        return _baseValue + _baseValue * rotateDefault;
+        return _baseValue + _baseValue * blurRate;
     }
 }

@@ -39,13 +39,13 @@ public class BlurMinMaxFloat
     public float GetValue(float _rate)
     {
         //最小値と最大値の間の値
-        float defValue = min + (max - min) * _rate;
+        float baseValue = min + (max - min) * _rate;
 
         //ブレの割合
-        float rotateDefault = UnityEngine.Random.Range(-blur, blur);
+        float blurRate = UnityEngine.Random.Range(-blur, blur);
 
         //ブレた値を求める
-        return defValue + defValue * rotateDefault;
+        return baseValue + baseValue * blurRate;
     }
 
 }

@@ -27,12 +27,12 @@ public class MoveToLocalPosition : MonoBehaviour
         {
             // 0 at the start and 1 on the goal. Below 0 if the object is farther away than where
             // it started.
-            float value = (_goalPos - _startPos).magnitude;
-            float value2 = (_goalPos - (Vector2)transform.localPosition).magnitude;
-            if (value2 == 0)
+            float totalDistance = (_goalPos - _startPos).magnitude;
+            float remainingDistance = (_goalPos - (Vector2)transform.localPosition).magnitude;
+            if (remainingDistance == 0)
                 return 1;
 
-            return 1 - value2 / value;
+            return 1 - remainingDistance / totalDistance;
         }
     }
 

@@ -16,14 +16,14 @@ namespace Sigh
 		/// </summary>
 		public static _T GetFromClampIndex<_T>(this IEnumerable<_T> array, int index)
 		{
-			var temp = array.ToList();
+			var list = array.ToList();
 
-			if (temp.Count <= 0)
+			if (list.Count <= 0)
 			{
 				return default;
 			}
-			index = UnityEngine.Mathf.Clamp(index, 0, temp.Count - 1);
-			return temp[index];
+			index = UnityEngine.Mathf.Clamp(index, 0, list.Count - 1);
+			return list[index];
 		}
 		public static _T RandomElement<_T>(this IEnumerable<_T> array)
 		{
@@ -39,16 +39,16 @@ namespace Sigh
 		}
 		public static List<_T> Shuffle<_T>(this IEnumerable<_T> array)
 		{
-			var temp = array.ToList();
+			var shuffled = array.ToList();
 			
-			for (var i = 0; i < temp.Count; i++)
+			for (var i = 0; i < shuffled.Count; i++)
 			{
-				var randomIndex = UnityEngine.Random.Range(i, temp.Count);
-				var tempValue = temp[i];
-				temp[i] = temp[randomIndex];
-				temp[randomIndex] = tempValue;
+				var randomIndex = UnityEngine.Random.Range(i, shuffled.Count);
+				var tempValue = shuffled[i];
+				shuffled[i] = shuffled[randomIndex];
+				shuffled[randomIndex] = tempValue;
 			}
-			return temp;
+			return shuffled;
 		}
 		/// <summary>
 		/// Returns every non-empty subset, keeping the list's order, grouped by size. For example,
@@ -83,8 +83,8 @@ namespace Sigh
 			// it.
 			for (var i = 0; i < list.Count - (combinationAmount - 1); i++)
 			{
-				var temp = _Combination(list.GetRange(i + 1, list.Count - (i + 1)), combinationAmount - 1);
-				foreach (var dataList in temp)
+				var subCombinations = _Combination(list.GetRange(i + 1, list.Count - (i + 1)), combinationAmount - 1);
+				foreach (var dataList in subCombinations)
 				{
 					// Each sub-result is a fresh list, so inserting at the front changes no other
 					// result.

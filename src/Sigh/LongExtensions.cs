@@ -7,25 +7,25 @@ namespace Sigh
 		public static string ToPaddingString(this long number, int digit)
 		{
 			// A negative number's minus sign counts toward the length.
-			var array = number.ToString();
+			var numberString = number.ToString();
 
 			if (digit <= 0)
 			{
-				return array;
+				return numberString;
 			}
 
-			if (array.Length - digit > 0)
+			if (numberString.Length - digit > 0)
 			{
-				array = array.Remove(0, array.Length - digit);
+				numberString = numberString.Remove(0, numberString.Length - digit);
 			}
 
 			// Adds zeros on the left. For example, 7L with digit 3 gives "007".
-			while (array.Length < digit)
+			while (numberString.Length < digit)
 			{
-				array = "0" + array;
+				numberString = "0" + numberString;
 			}
 
-			return array;
+			return numberString;
 		}
 	}
 }

@@ -37,7 +37,7 @@ namespace Sigh.AssetBundle
         List<string> _cashingAssetBundles = new List<string>();
         Dictionary<string, UnityEngine.AssetBundle> _assetBundleMap = new Dictionary<string, UnityEngine.AssetBundle>();
         Dictionary<string, UnityEngine.AssetBundle> _dontDestroyAssetBundleMap = new Dictionary<string, UnityEngine.AssetBundle>();
-        List<string> _loadingAssetBundleMap = new List<string>();
+        List<string> _loadingAssetBundleNameList = new List<string>();
         [SerializeField]
         List<string> _notExistAssetBundleNameList = new List<string>();
 
@@ -56,7 +56,7 @@ namespace Sigh.AssetBundle
         /// </summary>
         public static bool isExists(string name) => _instance._assetBundleMap.ContainsKey(name.ToLower()) || _instance._dontDestroyAssetBundleMap.ContainsKey(name.ToLower());
 
-        public static bool isLoading(string name) => _instance._loadingAssetBundleMap.Any(x => x == name.ToLower());
+        public static bool isLoading(string name) => _instance._loadingAssetBundleNameList.Any(x => x == name.ToLower());
 
         /// <summary>
         /// 既に読み込まれているか、もしくは同時読み込み中か
@@ -291,7 +291,7 @@ namespace Sigh.AssetBundle
                 }
                 else
                 {
-                    _loadingAssetBundleMap.Add(loadName);
+                    _loadingAssetBundleNameList.Add(loadName);
                     loadingAssetBundleNames.Add(loadName);
                 }
             }
@@ -317,7 +317,7 @@ namespace Sigh.AssetBundle
                     file = _ReadAllBytes(NameToAssetBandlePath(loadName));
                     if(file == null)
                     {
-                        _loadingAssetBundleMap.Remove(loadName);
+                        _loadingAssetBundleNameList.Remove(loadName);
                         continue;
                     }
                     resultAssetBundle = UnityEngine.AssetBundle.LoadFromMemoryAsync(file);
@@ -326,7 +326,7 @@ namespace Sigh.AssetBundle
                 {
                     //有効なアセットバンドルでないときに例外が投げられる
                     Debug.LogWarning(e.Message);
-                    _loadingAssetBundleMap.Remove(loadName);
+                    _loadingAssetBundleNameList.Remove(loadName);
                     continue;
                 }
 
@@ -337,7 +337,7 @@ namespace Sigh.AssetBundle
                     _assetBundleMap.Add(loadName,resultAssetBundle.assetBundle);
                 }
 
-                _loadingAssetBundleMap.Remove(loadName);
+                _loadingAssetBundleNameList.Remove(loadName);
 
                 _UpdateShowAssetBundles();
                 continue;
