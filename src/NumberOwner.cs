@@ -177,8 +177,7 @@ public class NumberOwner : MonoBehaviour
         List<int> numList = new List<int>();
         foreach (char c in _stringNum)
         {
-            string s = c.ToString() ?? "";
-            numList.Add(int.Parse(s));
+            numList.Add(int.Parse(c.ToString()));
         }
         return numList;
     }

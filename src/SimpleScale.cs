@@ -29,7 +29,7 @@ public class SimpleScale : MonoBehaviour
     void Update()
     {
 
-        var scale = base.transform.localScale.Copy();
+        var scale = transform.localScale.Copy();
         var velo = _scaling * _speed * Time.deltaTime;
         float x_Fixed = 1;
         float y_Fixed = 1;

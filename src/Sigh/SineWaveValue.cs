@@ -27,7 +27,7 @@ namespace Sigh
             get
             {
                 // A wavelength of zero divides by zero.
-                float rate = Mathf.Abs(1 * Mathf.Sin((Mathf.PI * 2 / _wavelength) * _period));
+                float rate = Mathf.Abs(Mathf.Sin((Mathf.PI * 2 / _wavelength) * _period));
                 return _range.GetValue(rate);
             }
         }

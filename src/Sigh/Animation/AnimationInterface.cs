@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using static System.Linq.Expressions.Expression;
 using UniRx;
 using System.Linq;
 

@@ -211,11 +211,9 @@ namespace Sigh.UI
 			#region 열 기준 사이즈 구하기
 			{
 				var lineTransformList = new List<RectTransform>();
-				Vector2 lineMaxSize = Vector2.zero;
 				{
 					Vector2 lineSize = Vector2.zero;
 
-					float lineHeight = 0f;
 					float totalContentWidth = 0f;
 					float totalContentHeight = 0f;
 
@@ -279,7 +277,6 @@ namespace Sigh.UI
 			var posY = 0f;
 
 			var lineIndex = 0;
-			var elementIndex = 0;
 
 			var alignedPosition = new List<Vector2>();
 
@@ -291,15 +288,13 @@ namespace Sigh.UI
 				// centres them and 1 to the other side. For example, (320 - 210) * 0.5 = 55.
 				posX = (totalSize.x - lineSize.x) * alignAnchor.x;
 				var totalSizeX = 0f;
-				elementIndex = 0;
 				foreach (var transform in lineTransformList)
 				{
 					var sizeDelta = transform.sizeDelta;
 
-					float sizeY = 0f;
 					// alignAnchor.y places an element within its row's height in the same way,
 					// measured down from the row's top.
-					sizeY = (lineSize.y - sizeDelta.y) * alignAnchor.y;
+					float sizeY = (lineSize.y - sizeDelta.y) * alignAnchor.y;
 
 					// The pivot y is flipped so the offset is measured from the element's top
 					// edge. InverseY then turns it into a downward step.
@@ -313,7 +308,6 @@ namespace Sigh.UI
 					alignedPosition.Add(elementPosition);
 
 					totalSizeX += sizeDelta.x + elementMargin.x;
-					++elementIndex;
 				}
 
 				// Rows stack toward negative y, each step being one row height plus one vertical
