@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Sigh.Tests
 {
-    /// <summary>Components in a scene (jobs J15 to J26).</summary>
+    /// <summary>Components in a scene.</summary>
     public class ComponentTests : SceneTest
     {
         /// <summary>Records the transform as the render step sees it; it renders before the components added after it.</summary>

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Sigh.Tests
 {
-    /// <summary>Values and collections (jobs J1 to J14); SceneTest gives the clock for J4.</summary>
+    /// <summary>Values and collections; SceneTest gives the clock for the speed model.</summary>
     public class ValueTests : SceneTest
     {
         enum Weapon { Sword, Bow, Staff }
